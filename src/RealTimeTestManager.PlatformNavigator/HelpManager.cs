@@ -1,7 +1,7 @@
 using torneTec.Common.HelpAccess;
-using Plugin = torneTec.RealTimeTesting.RealTimeTestManager.Plugin.Implementation;
 
 namespace torneTec.RealTimeTesting.RealTimeTestManager.PlatformNavigator;
+using Plugin = torneTec.RealTimeTesting.RealTimeTestManager.Plugin.Implementation;
 
 /// <summary>
 /// Local Help Manager
