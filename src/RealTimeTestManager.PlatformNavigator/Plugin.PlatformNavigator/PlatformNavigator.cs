@@ -270,6 +270,7 @@ namespace torneTec.RealTimeTesting.RealTimeTestManager.PlatformNavigator
         case PfmPlatformType.HostPC:
           {
             string boardName = ContextMenuProvider.GetPhsBoardName(platformObject);
+            FirePlatformRemovedEvent(new PlatformRemovedEventArgs(boardName));
           }
           break;
 
