@@ -129,6 +129,6 @@ internal class HardwareNode : IHardwareNode, IHardwareProperties
 
     public object GetProperty(string name)
     {
-        return properties[name];
+        return properties.TryGetValue(name, out var value) ? value : throw new KeyNotFoundException($"The hardware node has no property '{name}'.");
     }
 }
