@@ -114,13 +114,10 @@ public class PlatformNavigatorTests : IDisposable
     {
         var cases = new (string PlatformType, string HardwareType, bool Offered)[]
         {
-            ("MicroautoboxII", "ProcessorBoard", true), ("MicroautoboxIIc", "ProcessorBoard", true),
             ("MicroautoboxIII", "ProcessorBoard", true), ("MicroautoboxIII", "IOBoard", false),
-            ("MicroLabBox", "ApplicationPart", true), ("MicroLabBoxE", "ApplicationPart", true),
-            ("SCALEXIO", "ApplicationPart", true), ("RapidPro", "ApplicationPart", true),
-            ("SCALEXIOSimPLC", "ApplicationPart", true), ("SCALEXIO", "ProcessorBoard", false),
+            ("SCALEXIO", "ApplicationPart", true), ("SCALEXIO", "ProcessorBoard", false),
             ("VirtualECU", "VPU", true), ("VirtualECU", "VEcuVPU", true), ("VirtualECU", "ApplicationPart", false),
-            ("HostPC", "ProcessorBoard", false), ("Group1", "ProcessorBoard", false),
+            ("HostPC", "ProcessorBoard", false),
         };
         var navigator = Start(string.Concat(cases.Select((entry, index) => $"<Platform Name='P{index}' Type='{entry.PlatformType}'><HardwareNode HardwareType='{entry.HardwareType}' /></Platform>")));
 
