@@ -169,11 +169,13 @@ public class PlatformNavigatorTests : IDisposable
             + "<Platform Name='MAB' Type='MicroautoboxII'><HardwareNode HardwareType='ProcessorBoard' Name='NoAddress' /></Platform>");
         var logged = new List<LogMessageEventArgs>();
         navigator.NewLogMessageEvent += (sender, e) => logged.Add(e);
-        navigator.ContextMenuItemCommandInvokedEvent += (sender, e) => Assert.Fail("No board should be connected.");
+        var invoked = new List<ContextMenuItemCommandInvokedEventArgs>();
+        navigator.ContextMenuItemCommandInvokedEvent += (sender, e) => invoked.Add(e);
 
         Click(Node(navigator, "NoName"), "Connect");
         Click(Node(navigator, "NoAddress"), "Connect");
 
+        Assert.Empty(invoked);
         var message = Assert.Single(logged);
         Assert.Equal(LogLevel.Error, message.Level);
         Assert.Equal("Platform Navigator", message.Source);
