@@ -31,8 +31,8 @@ namespace torneTec.RealTimeTesting.RealTimeTestManager.PlatformNavigator
       ServiceProvider serviceProvider = new ServiceProvider();
       ReadSettings readSettings = new ReadSettings();
       serviceProvider.RegisterService(readSettings, typeof(IReadSettings).GUID);
-      EnvironmentAccessor environmentAccessor_Instance = new EnvironmentAccessor();
-      serviceProvider.RegisterService(environmentAccessor_Instance, typeof(IEnvironmentAccessor).GUID);
+      EnvironmentAccessor environmentAccessor = new EnvironmentAccessor();
+      serviceProvider.RegisterService(environmentAccessor, typeof(IEnvironmentAccessor).GUID);
 
       // HelpManager is needed by the Platform Management
       HelpManager helpManager = new HelpManager();
@@ -52,7 +52,7 @@ namespace torneTec.RealTimeTesting.RealTimeTestManager.PlatformNavigator
 
       platformManagementCoordinator.WindowFactory = navigatorContainerFactory;
 
-      InitializationSucceeded = platformManagementCoordinator.SetProductContext(environmentAccessor_Instance.ProductName);
+      InitializationSucceeded = platformManagementCoordinator.SetProductContext(environmentAccessor.ProductName);
 
       if (InitializationSucceeded)
       {
@@ -97,8 +97,7 @@ namespace torneTec.RealTimeTesting.RealTimeTestManager.PlatformNavigator
 
     private int GetProcessId()
     {
-      Process currentProcess = Process.GetCurrentProcess();
-      return currentProcess.Id;
+      return Process.GetCurrentProcess().Id;
     }
 
     #region Public functions
