@@ -136,12 +136,12 @@ public class ContextMenuProvider : FeatureProviderBase, IContextMenuCallback
         IPlatformObject platformObject = null;
         try
         {
-            var selecter = this.FeatureManager.GetFeature(PlatformManagementConstants.s_FeatureProviderNavigator) as ISelectPlatformNode;
-            if (selecter is not null)
+            var selector = this.FeatureManager.GetFeature(PlatformManagementConstants.s_FeatureProviderNavigator) as ISelectPlatformNode;
+            if (selector is not null)
             {
                 IPlatformObject parentPlatform;
                 IPlatformNode selectedNode;
-                selecter.GetSelectedPlatformNode(out parentPlatform, out selectedNode);
+                selector.GetSelectedPlatformNode(out parentPlatform, out selectedNode);
                 if (selectedNode is not null)
                 {
                     // Check if it is a processor board
@@ -331,8 +331,7 @@ public class ContextMenuProvider : FeatureProviderBase, IContextMenuCallback
 
     internal static string GetSmartBoardName(IPlatformObject platformObject, string applicationPartName, string applicationPartGuid)
     {
-        var name = GetIpAddress(platformObject as IRTApplicationSupportingPlatform, applicationPartGuid) + "/" + applicationPartName.Split(new[] { '.' })[0];
-        return name;
+        return GetIpAddress(platformObject as IRTApplicationSupportingPlatform, applicationPartGuid) + "/" + applicationPartName.Split(new[] { '.' })[0];
     }
 
     internal static string GetPhsBoardName(IPlatformObject platformObject)
@@ -358,9 +357,7 @@ public class ContextMenuProvider : FeatureProviderBase, IContextMenuCallback
         var result = false;
         try
         {
-            var target = ContextMenuCommandId.NotSet;
-            target = (ContextMenuCommandId)commandId;
-            switch (target)
+            switch ((ContextMenuCommandId)commandId)
             {
                 case ContextMenuCommandId.Connect:
                 case ContextMenuCommandId.CreateSequence:
@@ -405,9 +402,7 @@ public class ContextMenuProvider : FeatureProviderBase, IContextMenuCallback
     public string GetMenuItemText(object source, Int32 commandId)
     {
         var result = string.Empty;
-        var target = ContextMenuCommandId.NotSet;
-        target = (ContextMenuCommandId)commandId;
-        switch (target)
+        switch ((ContextMenuCommandId)commandId)
         {
             case ContextMenuCommandId.Connect:
             case ContextMenuCommandId.CreateSequence:
@@ -424,9 +419,7 @@ public class ContextMenuProvider : FeatureProviderBase, IContextMenuCallback
         var result = false;
         try
         {
-            var target = ContextMenuCommandId.NotSet;
-            target = (ContextMenuCommandId)commandId;
-            switch (target)
+            switch ((ContextMenuCommandId)commandId)
             {
                 case ContextMenuCommandId.Connect:
                 case ContextMenuCommandId.CreateSequence:
@@ -510,9 +503,7 @@ public class ContextMenuProvider : FeatureProviderBase, IContextMenuCallback
                     break;
             }
 
-            var target = ContextMenuCommandId.NotSet;
-            target = (ContextMenuCommandId)commandId;
-            switch (target)
+            switch ((ContextMenuCommandId)commandId)
             {
                 case ContextMenuCommandId.Connect:
                     if (!string.IsNullOrEmpty(boardName))
