@@ -268,7 +268,7 @@ public class PlatformNavigatorTests : IDisposable
     public void EventArguments_RefuseUnknownStatesAndCommands_AndApplicationStateChangesReachTheHost()
     {
         Assert.Throws<ArgumentNullException>(() => new ApplicationStateChangedEventArgs((ApplicationState)42, "127.0.0.1", BoardType.XSBSmart));
-        Assert.Throws<ArgumentNullException>(() => new ContextMenuItemCommandInvokedEventArgs(ContextMenuCommandId.NotSet, "127.0.0.1", BoardType.XSBSmart));
+        Assert.Throws<ArgumentNullException>(() => new ContextMenuItemCommandInvokedEventArgs((ContextMenuCommandId)0, "127.0.0.1", BoardType.XSBSmart));
 
         var navigator = Start(string.Empty);
         var received = new List<ApplicationStateChangedEventArgs>();
